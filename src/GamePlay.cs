@@ -378,9 +378,7 @@ public class GamePlay : MonoBehaviour {
 	public void ConvertTimer()
 	{
 		string minutes = Mathf.Floor (_Missions[levelNo - 1].myTimer / 60).ToString("00");
-		// The modulo keeps the fraction, so "00" formatting rounds, e.g. 59.6 seconds shows "60"
-		// next to the minutes.
-		string seconds = (_Missions[levelNo - 1].myTimer % 60).ToString("00");
+		string seconds = Mathf.Floor (_Missions[levelNo - 1].myTimer % 60).ToString("00");
 		timerTxt.text = minutes + ":" + seconds;
 	}
 
