@@ -89,7 +89,7 @@ public class Host
 	string Stay(string tag, float seconds)
 	{
 		var bus = Bus();
-		var target = Object.FindObjectsOfType(typeof(Collider)).Cast<Collider>().Where(c => c.gameObject.CompareTag(tag) && bus != null)
+		var target = bus == null ? null : Object.FindObjectsOfType(typeof(Collider)).Cast<Collider>().Where(c => c.gameObject.CompareTag(tag))
 			.OrderBy(c => Vector3.Distance(c.transform.position, bus.transform.position)).FirstOrDefault();
 		if (target == null)
 		{
