@@ -340,7 +340,7 @@ public class Host
 		}
 	}
 
-	// The paint screen: InAppPurchase and ChangeColor on one object, a Material a bus and the camera.
+	// The paint screen: InAppPurchase and ChangeColor on one object, a white Material a bus and the camera.
 	static void BuildGarage()
 	{
 		var garage = Make("Garage");
@@ -348,5 +348,9 @@ public class Host
 		var paint = garage.AddComponent<ChangeColor>();
 		inApp.garageCamera = Make("GarageCamera", null, 0, 3, -8).transform;
 		paint.Mat = new[] { new Material { name = "Bus0Body" }, new Material { name = "Bus1Body" } };
+		foreach (var body in paint.Mat)
+		{
+			body.SetColor("_Color", new Color(1, 1, 1));
+		}
 	}
 }

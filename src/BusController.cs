@@ -56,6 +56,8 @@ public class BusController : MonoBehaviour
         if (_carControl.engineRunning == true && fuel_bar.fillAmount >= 0.2f && outOfFuel == false && isFuelFilling == false)
         {
             fuel_bar.fillAmount -= Time.deltaTime / 200;
+            // Above the warning, so the next low-fuel warning chooses the nearer station again.
+            isCheckingDistance = false;
 
             fuel_bar.GetComponent<Image>().color = Color.green;
         }
@@ -148,7 +150,11 @@ public class BusController : MonoBehaviour
 
         else if (other.gameObject.CompareTag("StationPoint"))
         {
-            audioS.PlayOneShot(fuelFillingSound);
+            // Played once as the bus enters the station, not on every physics step it stays.
+            if (isFuelFilling == false)
+            {
+                audioS.PlayOneShot(fuelFillingSound);
+            }
             isFuelFilling = true;
             fuelCane_img.gameObject.SetActive(true);
             dirctionalArrow.SetActive(false);
@@ -236,9 +242,8 @@ public class BusController : MonoBehaviour
             gamage_hint.SetActive(true);
             GamePlay.ins.busCamera.GetComponent<CameraShake>().enabled = true;
 
-            // damageMultiply accumulates and is never reset, so each hit removes more than the
-            // last: two hits at speed 20 add 0.2 then 0.4, removing 0.2 and then 0.4 of the bar.
-            damageMultiply += (collision.relativeVelocity.magnitude / 100);
+            // Each hit removes a hundredth of its speed from the bar: a hit at speed 20 removes 0.2.
+            damageMultiply = (collision.relativeVelocity.magnitude / 100);
             damage_bar.fillAmount -= damageMultiply;
 
             if (damage_bar.fillAmount <= 0)
@@ -268,8 +273,6 @@ public class BusController : MonoBehaviour
     }
     public void FuelStationDistance()
     {
-        // Only sets isStation1 to true; if station 2 is nearer, the flag keeps whatever value it
-        // already had.
         float currentDistance = Vector3.Distance(transform.position, fuelStationPoint1.position);
 
         float otherTwoDistance = Vector3.Distance(transform.position, fuelStationPoint2.position);
@@ -277,6 +280,10 @@ public class BusController : MonoBehaviour
         if (currentDistance < otherTwoDistance)
         {
             isStation1 = true;
+        }
+        else
+        {
+            isStation1 = false;
         }
     }
 }

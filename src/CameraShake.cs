@@ -16,6 +16,8 @@ public class CameraShake : MonoBehaviour
     public float decreaseFactor = 1.0f;
 
     Vector3 originalPos;
+    // The shakeDuration that was set, so each enable shakes for that long again.
+    float duration;
 
     void Awake()
     {
@@ -23,6 +25,7 @@ public class CameraShake : MonoBehaviour
         {
             camTransform = GetComponent(typeof(Transform)) as Transform;
         }
+        duration = shakeDuration;
     }
 
     void OnEnable()
@@ -30,6 +33,7 @@ public class CameraShake : MonoBehaviour
         // The rest position is captured each time the component is enabled, so the camera should
         // not be moving locally at that moment.
         originalPos = camTransform.localPosition;
+        shakeDuration = duration;
     }
 
     void Update()

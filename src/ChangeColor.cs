@@ -61,20 +61,23 @@ public class ChangeColor : MonoBehaviour
     {
         R = red;
         _inApp.isCamRotate = false;
-        // Each slider change pauses the camera rotation and resumes it after 1 second; repeated
-        // changes schedule more resumes, so rotation can restart 1 second after an earlier change.
+        // Each slider change pauses the camera rotation and resumes it 1 second after the latest
+        // change; the resume an earlier change scheduled is cancelled.
+        CancelInvoke("RotateCamera");
         Invoke("RotateCamera", 1);
     }
     public void SetG(float green)
     {
         G = green;
         _inApp.isCamRotate = false;
+        CancelInvoke("RotateCamera");
         Invoke("RotateCamera",1);
     }
     public void SetB(float blue)
     {
         B = blue;
         _inApp.isCamRotate = false;
+        CancelInvoke("RotateCamera");
         Invoke("RotateCamera", 1);
     }
 
@@ -84,10 +87,10 @@ public class ChangeColor : MonoBehaviour
     }
     void LoadColor()
     {
-        // With no saved value, GetFloat returns 0, so a car that was never painted loads as black.
-        R = PlayerPrefs.GetFloat(CarSelected+"RedMat");
-        G = PlayerPrefs.GetFloat(CarSelected + "GreenMat");
-        B = PlayerPrefs.GetFloat(CarSelected + "BlueMat");
+        // With no saved value, a car that was never painted keeps its material's colour.
+        R = PlayerPrefs.GetFloat(CarSelected+"RedMat", Mat[CarSelected].GetColor("_Color").r);
+        G = PlayerPrefs.GetFloat(CarSelected + "GreenMat", Mat[CarSelected].GetColor("_Color").g);
+        B = PlayerPrefs.GetFloat(CarSelected + "BlueMat", Mat[CarSelected].GetColor("_Color").b);
     }
 
     public void AgainCamRotate()

@@ -410,8 +410,7 @@ public class GamePlay : MonoBehaviour {
 				_busController.outOfFuelWarrning_pnl.GetComponent<AudioSource> ().enabled = false;
 			}
 			// Time is stopped a second later, not at once, so the freeze and UI changes happen
-			// while time is still running; unpausing before then leaves the delayed TimeStop
-			// pending.
+			// while time is still running; unpausing before then cancels the delayed TimeStop.
 			Invoke ("TimeStop", 1);
 		}
 		else if (pause == false) 
@@ -420,6 +419,7 @@ public class GamePlay : MonoBehaviour {
 			Pause_pnl.SetActive (false);
 			busControls.SetActive (true);
 			audioSource.volume = .6f;
+			CancelInvoke ("TimeStop");
 			bus[busIndex].GetComponent<RCC_CarControllerV3>().StartEngine();
 			bus[busIndex].GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
 			if (_busController.outOfFuelWarrning_pnl.activeSelf)
@@ -478,8 +478,9 @@ public class GamePlay : MonoBehaviour {
 				// Money is read after Score has saved it, so the event carries the updated total.
 				GameAnalytics.NewProgressionEvent (GAProgressionStatus.Complete, "Levels" ,"Level" + levelNo, PlayerPrefs.GetInt ("Money"));
 				OffAllAudioSources ();
-				// OffAllAudioSources also disables this object's source; only its volume is set
-				// here.
+				// Re-enabled after OffAllAudioSources disabled every source, including this one,
+				// so the level music plays on the level-up screen at this volume.
+				GetComponent<AudioSource> ().enabled = true;
 				GetComponent<AudioSource> ().volume = 0.25f;
 				yield return new WaitForSeconds (1.5f);
 				Invoke ("TimeStop", 1);

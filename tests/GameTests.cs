@@ -147,6 +147,8 @@ public class GameTests
 		Assert.Equal(RigidbodyConstraints.None, Constraints);
 		Assert.Equal(0.6f, game.GetComponent<AudioSource>().volume);
 		Assert.Equal(1, Time.timeScale);
+		Do("click PauseUnPause", "wait 0.5", "click PauseUnPause", "wait 1");
+		Assert.Equal(1, Time.timeScale);
 	}
 
 	[Fact]
@@ -253,7 +255,7 @@ public class GameTests
 		Assert.Equal(reward, PlayerPrefs.GetInt("Money"));
 		Assert.Equal(("310", (reward - 310).ToString()), (game.reward_txt.text, game.timeBonus_txt.text));
 		Assert.Contains("GameAnalytics: Complete Levels Level1 score " + reward, output.ToString());
-		Assert.False(game.GetComponent<AudioSource>().enabled || game.Horn.enabled);
+		Assert.True(game.GetComponent<AudioSource>().enabled && !game.Horn.enabled);
 		AssertTimeStopsAfter(2.3f);
 	}
 
@@ -382,7 +384,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void Collisions_DamageMoreEachHit_ShowTheHint_AndFailTheLevelAtZero()
+	public void Collisions_DamageByTheirSpeed_ShowTheHint_AndFailTheLevelAtZero()
 	{
 		var game = Level(1, "click Play", "hit 5");
 		var shake = game.busCamera.GetComponent<CameraShake>();
@@ -392,10 +394,10 @@ public class GameTests
 		Assert.Equal(0.8f, Bus.damage_bar.fillAmount, 3);
 		Assert.True(Bus.gamage_hint.activeSelf && shake.enabled);
 		Do("wait 1", "hit 20");
-		Assert.Equal(0.4f, Bus.damage_bar.fillAmount, 3);
+		Assert.Equal(0.6f, Bus.damage_bar.fillAmount, 3);
 		Do("wait 2.02");
 		Assert.False(Bus.gamage_hint.activeSelf || shake.enabled);
-		Do("hit 20", "wait 2.02");
+		Do("hit 60", "wait 2.02");
 		Assert.True(game.LevelFail_pnl.activeSelf);
 	}
 
@@ -411,6 +413,8 @@ public class GameTests
 		Assert.InRange(Vector3.Distance(rest, camera.localPosition), 0, shake.shakeAmount);
 		Do("wait 0.4");
 		Assert.Equal(rest, camera.localPosition);
+		Do("wait 1.5", "hit 20", "wait 0.2");
+		Assert.NotEqual(rest, camera.localPosition);
 	}
 
 	[Fact]
@@ -422,8 +426,8 @@ public class GameTests
 		var paint = (ChangeColor)UnityEngine.Object.FindObjectOfType(typeof(ChangeColor));
 		var inApp = paint.GetComponent<InAppPurchase>();
 		Assert.Equal(1, paint.CarSelected);
-		Assert.Equal(new Color(0.8f, 0, 0.25f), paint.Mat[1].GetColor("_Color"));
-		Assert.Equal((0.8f, 0f, 0.25f), (PlayerPrefs.GetFloat("1RedMat"), PlayerPrefs.GetFloat("1GreenMat"), PlayerPrefs.GetFloat("1BlueMat")));
+		Assert.Equal(new Color(0.8f, 1, 0.25f), paint.Mat[1].GetColor("_Color"));
+		Assert.Equal((0.8f, 1f, 0.25f), (PlayerPrefs.GetFloat("1RedMat"), PlayerPrefs.GetFloat("1GreenMat"), PlayerPrefs.GetFloat("1BlueMat")));
 		Assert.False(inApp.isCamRotate);
 		var yaw = inApp.garageCamera.rotation.y;
 		Do("wait 0.5");
@@ -433,7 +437,7 @@ public class GameTests
 		Assert.StartsWith("scene=Garage", Do("click SetG 0", "click AgainCamRotate"));
 		Assert.True(inApp.isCamRotate);
 		Assert.Contains("CarSelected=1 paint=(0.80,0.00,0.25)", Do("click ConfirmColor", "load Garage"));
-		Assert.Contains("CarSelected=0 paint=(0.00,0.00,0.00) saved=(0.00,0.00,0.00)", Do("pref carIndex 0", "load Garage"));
+		Assert.Contains("CarSelected=0 paint=(1.00,1.00,1.00) saved=(1.00,1.00,1.00)", Do("pref carIndex 0", "load Garage"));
 		Assert.Equal(0.8f, PlayerPrefs.GetFloat("1RedMat"));
 	}
 }
