@@ -88,9 +88,10 @@ public class ChangeColor : MonoBehaviour
     void LoadColor()
     {
         // With no saved value, a car that was never painted keeps its material's colour.
-        R = PlayerPrefs.GetFloat(CarSelected+"RedMat", Mat[CarSelected].GetColor("_Color").r);
-        G = PlayerPrefs.GetFloat(CarSelected + "GreenMat", Mat[CarSelected].GetColor("_Color").g);
-        B = PlayerPrefs.GetFloat(CarSelected + "BlueMat", Mat[CarSelected].GetColor("_Color").b);
+        Color original = Mat[CarSelected].GetColor("_Color");
+        R = PlayerPrefs.GetFloat(CarSelected+"RedMat", original.r);
+        G = PlayerPrefs.GetFloat(CarSelected + "GreenMat", original.g);
+        B = PlayerPrefs.GetFloat(CarSelected + "BlueMat", original.b);
     }
 
     public void AgainCamRotate()
