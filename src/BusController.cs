@@ -273,11 +273,11 @@ public class BusController : MonoBehaviour
     }
     public void FuelStationDistance()
     {
-        float currentDistance = Vector3.Distance(transform.position, fuelStationPoint1.position);
+        float station1Distance = Vector3.Distance(transform.position, fuelStationPoint1.position);
 
-        float otherTwoDistance = Vector3.Distance(transform.position, fuelStationPoint2.position);
+        float station2Distance = Vector3.Distance(transform.position, fuelStationPoint2.position);
 
-        if (currentDistance < otherTwoDistance)
+        if (station1Distance < station2Distance)
         {
             isStation1 = true;
         }
