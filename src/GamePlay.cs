@@ -178,7 +178,7 @@ public class GamePlay : MonoBehaviour {
 			_busController.dirctionalArrow.transform.LookAt(_Missions[levelNo - 1].checkPoints[checkPointIndex].transform);
 		}
 	}
-	private bool pause = true;
+	private bool isUnpaused = true;
 	public void Play()
 	{
 		Time.timeScale = 1;
@@ -397,9 +397,8 @@ public class GamePlay : MonoBehaviour {
 
 	public void PauseUnPause()
 	{
-		// pause is true while the game is running; the name reads inverted.
-		if (pause == true) {
-			pause = false;
+		if (isUnpaused == true) {
+			isUnpaused = false;
 			Pause_pnl.SetActive (true);
 			 busControls.SetActive (false);
 			audioSource.volume = 0.1f;
@@ -413,9 +412,9 @@ public class GamePlay : MonoBehaviour {
 			// while time is still running; unpausing before then cancels the delayed TimeStop.
 			Invoke ("TimeStop", 1);
 		}
-		else if (pause == false) 
+		else if (isUnpaused == false) 
 		{
-			pause = true;	
+			isUnpaused = true;	
 			Pause_pnl.SetActive (false);
 			busControls.SetActive (true);
 			audioSource.volume = .6f;
