@@ -590,8 +590,7 @@ public class GamePlay : MonoBehaviour {
 
 	public void Score(int scoreVal)
 	{
-		int totalScoreVal = 0;
-		totalScoreVal = PlayerPrefs.GetInt ("Money");
+		int totalScoreVal = PlayerPrefs.GetInt ("Money");
 		// Money has no upper bound here; the sum is stored back to preferences so it survives
 		// scene loads.
 		totalScoreVal = totalScoreVal + scoreVal;
