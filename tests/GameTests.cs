@@ -270,14 +270,14 @@ public class GameTests
 		Assert.Equal(45, ArrowHeading, 1);
 		var timeLeft = TimeLeft;
 		Do("stay ClockCheckPoint 1");
-		Assert.Equal(timeLeft + 10 - 0.02f, TimeLeft, 2);
+		Assert.Equal(timeLeft + 10 - Host.FrameSeconds, TimeLeft, 2);
 		Assert.Equal("2/3", game.checkPoint_txt.text);
 		Assert.True(game.timePlusTXT.activeSelf);
 		Do("wait 1.02");
 		Assert.False(game.timePlusTXT.activeSelf);
 		timeLeft = TimeLeft;
 		Do("stay dummyClockCheckPoint 1");
-		Assert.Equal(timeLeft + 10 - 0.02f, TimeLeft, 2);
+		Assert.Equal(timeLeft + 10 - Host.FrameSeconds, TimeLeft, 2);
 		Assert.Equal("2/3", game.checkPoint_txt.text);
 		Do("stay CheckPoint 1", "wait 2.1");
 		Assert.Equal("3/3", game.checkPoint_txt.text);
